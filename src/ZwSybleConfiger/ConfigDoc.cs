@@ -278,14 +278,14 @@ namespace ZwSybleConfiger {
         /// <summary>
         /// device section
         /// </summary>
-        private static readonly string sDeviceSection = "DeviceSection";
+        internal static readonly string sDeviceSection = "DeviceSection";
         /// <summary>
         /// the item name of provider
         /// </summary>
-        private static readonly string sDeviceProviderItemName = "Provider";
+        internal static readonly string sDeviceProviderItemName = "Provider";
         /// <summary>
         /// storeage device section
         /// </summary>
-        private static readonly string sStorageDeviceSection = "StorageDevice";
+        internal static readonly string sStorageDeviceSection = "StorageDevice";
     }
 }
