@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using ZwSyble.MessageBox;
 using System.Windows.Forms;
 
 namespace ZwSybleConfiger

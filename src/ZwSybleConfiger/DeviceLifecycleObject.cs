@@ -64,11 +64,11 @@ namespace ZwSybleConfiger
 					return null;
 				}
 				// Lowercasing makes the cache key case-insensitive, matching Windows paths
-				// differing only in case.
-				devLocation = devLocation.ToLower(System.Globalization.CultureInfo.CurrentCulture);
-				if (GetRefCounter().ContainsKey(devLocation))
+				// differing only in case. The file itself is found by the path as given.
+				string devKey = devLocation.ToLower(System.Globalization.CultureInfo.CurrentCulture);
+				if (GetRefCounter().ContainsKey(devKey))
 				{
-					return GetRefCounter()[devLocation];
+					return GetRefCounter()[devKey];
 				}
 
 				if (!File.Exists(devLocation))
@@ -91,9 +91,9 @@ namespace ZwSybleConfiger
 					return null;
 				}
 				DeviceLifecycleObject newDLO = new DeviceLifecycleObject(
-					devLocation, newApo, contract);
+					devKey, newApo, contract);
 
-				GetRefCounter().Add(devLocation, newDLO);
+				GetRefCounter().Add(devKey, newDLO);
 				return newDLO;
 			}
 			catch (Exception)
