@@ -206,18 +206,10 @@ namespace ZwSybleConfiger {
         private void InitializeForm() {
             Icon = CloudBrowserResource.sybleICO;
 
-            if (m_titletext == null) {
-                Text = CloudFolderBrowser.sDefultTitleText;
-            }
-            if (m_newfoldertext == null) {
-                btnNewFolder.Text = CloudFolderBrowser.sDefultNewFolderText;
-            }
-            if (m_oktext == null) {
-                btnOK.Text = CloudFolderBrowser.sDefultOkText;
-            }
-            if (m_canceltext == null) {
-                btnCancel.Text = CloudFolderBrowser.sDefultCancelText;
-            }
+            Text = m_titletext ?? CloudFolderBrowser.sDefultTitleText;
+            btnNewFolder.Text = m_newfoldertext ?? CloudFolderBrowser.sDefultNewFolderText;
+            btnOK.Text = m_oktext ?? CloudFolderBrowser.sDefultOkText;
+            btnCancel.Text = m_canceltext ?? CloudFolderBrowser.sDefultCancelText;
         }
 
         /// <summary>

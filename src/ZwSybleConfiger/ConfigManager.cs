@@ -96,6 +96,7 @@ namespace ZwSybleConfiger
 				sConfigMgr.Dispose();
 			}
 			sConfigMgr = null;
+			ConfigDoc.Release();
 		}
 
 		/// <summary>
@@ -327,7 +328,7 @@ namespace ZwSybleConfiger
 				{
 					throw new InvalidOperationException(
 						string.Format("provider '{0}' doesn't supported",
-						m_activeProvider));
+						orgProvieder));
 				}
 
 				// The device is recreated only when the provider name changes, compared ignoring
