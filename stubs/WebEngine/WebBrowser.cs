@@ -3,7 +3,7 @@
 // page over HTTP, follows redirects, and reports each navigation from the message loop.
 using System;
 using System.Net;
-using System.Threading;
+using System.Windows.Forms;
 
 using Mono.WebBrowser;
 using Mono.WebBrowser.DOM;
@@ -13,13 +13,22 @@ namespace Mono.WebKit
 	public class WebBrowser : IWebBrowser
 	{
 		private readonly Navigation m_navigation;
+		private Control m_control;
 
 		public WebBrowser()
 		{
 			m_navigation = new Navigation(this);
 		}
 
-		public bool Load(IntPtr handle, int width, int height) { return true; }
+		/// <summary>
+		/// Keeps the control whose window hosts the browser: its message loop runs navigations.
+		/// </summary>
+		public bool Load(IntPtr handle, int width, int height)
+		{
+			m_control = Control.FromHandle(handle);
+			return m_control != null;
+		}
+
 		public void Shutdown() { }
 		public void FocusIn(FocusOption focus) { }
 		public void FocusOut() { }
@@ -60,11 +69,26 @@ namespace Mono.WebKit
 		public event NavigationRequestedEventHandler NavigationRequested;
 
 		/// <summary>
-		/// Raises LoadStarted, fetches the page and raises LoadCommited; a 3xx answer with a
-		/// Location header gives the absolute target, which the caller navigates to next. Null when a
-		/// handler cancels or the page does not redirect.
+		/// Posts the navigation to the message loop; a redirect posts a navigation of its own.
 		/// </summary>
-		internal string Open(string url)
+		internal void Navigate(string url)
+		{
+			m_control.BeginInvoke((MethodInvoker)delegate
+			{
+				string location = Open(url);
+				if (location != null)
+				{
+					Navigate(location);
+				}
+			});
+		}
+
+		/// <summary>
+		/// Raises LoadStarted, fetches the page and raises LoadCommited. Returns the absolute
+		/// target of a 3xx answer with a Location header; null when there is none or a handler
+		/// cancels.
+		/// </summary>
+		private string Open(string url)
 		{
 			LoadStartedEventArgs started = new LoadStartedEventArgs(url, string.Empty);
 			if (LoadStarted != null)
@@ -113,7 +137,7 @@ namespace Mono.WebKit
 	}
 
 	/// <summary>
-	/// Go posts the navigation to the calling thread's message loop and returns at once.
+	/// Go returns at once; the page is loaded from the message loop.
 	/// </summary>
 	internal class Navigation : INavigation
 	{
@@ -138,24 +162,12 @@ namespace Mono.WebKit
 
 		public void Go(string url)
 		{
-			Go(url, SynchronizationContext.Current ?? new SynchronizationContext());
+			m_browser.Navigate(url);
 		}
 
 		public void Go(string url, LoadFlags flags)
 		{
-			Go(url);
-		}
-
-		private void Go(string url, SynchronizationContext loop)
-		{
-			loop.Post(state =>
-			{
-				string location = m_browser.Open(url);
-				if (location != null)
-				{
-					Go(location, loop);
-				}
-			}, null);
+			m_browser.Navigate(url);
 		}
 	}
 }
