@@ -64,12 +64,12 @@ namespace ZwSybleCore
 	/// </summary>
 	public class ConfigSection : IConfigSectionProtocol
 	{
-		private readonly ConfigSection m_parent;
 		private readonly Element m_element;
 
+		/// <param name="parent">the section that holds this one; null for the root</param>
+		/// <param name="element">the element the section reads and writes</param>
 		public ConfigSection(ConfigSection parent, Element element)
 		{
-			m_parent = parent;
 			m_element = element;
 		}
 

@@ -67,7 +67,7 @@ namespace ZwXML
 
 		public void Dispose()
 		{
-			m_xml = new XmlDocument();
+			m_xml = null;
 		}
 	}
 
