@@ -69,11 +69,11 @@ namespace ZwSybleConfiger
 					break;
 				}
 			}
+			DeviceConfigService service = new DeviceConfigService(storage ?? deviceSection.AddNewSection(ConfigDoc.sStorageDeviceSection));
 			if (storage == null)
 			{
-				storage = deviceSection.AddNewSection(ConfigDoc.sStorageDeviceSection);
-				storage.AddNewItem(ConfigDoc.sDeviceProviderItemName, null, null, provider);
-				storage.AddNewItem("AssemblyName", null, null, sProviders[provider]);
+				service.Create(ConfigDoc.sDeviceProviderItemName, provider);
+				service.CreateAssemblyName(sProviders[provider]);
 			}
 
 			DeviceLifecycleObject device = DeviceLifecycleObject.LoadDevice(
@@ -82,7 +82,6 @@ namespace ZwSybleConfiger
 			{
 				return null;
 			}
-			DeviceConfigService service = new DeviceConfigService(storage);
 			device.Contract.ModifyConfigWithDeviceInfo(service);
 			return new DeviceInstance(device, service);
 		}
