@@ -72,6 +72,9 @@ namespace ZwSybleConfiger.Tests
 
 			File.WriteAllText(m_file, "short");
 			Assert.False(Open().HasToken);
+			// Reading the short file leaves it free for the next pair.
+			Write("alice", "two");
+			Assert.Equal("two", Open().TokenSecret);
 		}
 
 		public void Dispose()

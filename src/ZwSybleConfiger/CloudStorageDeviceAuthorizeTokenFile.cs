@@ -138,9 +138,13 @@ namespace ZwSybleConfiger
 			if (fileStream == null)
 				return;
 
-			// Exactly m_encryptor.Size characters are read, so a shorter file is rejected.
+			// Exactly m_encryptor.Size characters are read, so a shorter file is closed and
+			// rejected.
 			if(fileStream.Length < m_encryptor.Size)
+			{
+				fileStream.Dispose();
 				throw new Exception("Wrong encrypted text");
+			}
 
 			char[] enc_content = new char[m_encryptor.Size];
 			using (StreamReader sr = new StreamReader(fileStream))
