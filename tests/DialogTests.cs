@@ -75,6 +75,15 @@ namespace ZwSybleConfiger.Tests
 			Assert.Equal(new[] { "Root", "a", "b", "c" }, listed);
 			Assert.True(Directory.Exists(Path.Combine(root, "a", "n")));
 			Assert.Equal(Path.Combine(root, "a", "n"), chosen.Replace('\\', '/'));
+
+			// A root written with backslashes, as a network share is, keeps its leading one.
+			OnShown<CloudFolderBrowser>(browser =>
+			{
+				NewFolder(browser, "Root", "m");
+				Click(browser, "btnCancel");
+			});
+			Manager.ShowCloudFolderBrowser(0, root.Replace('/', '\\'), "Root");
+			Assert.True(Directory.Exists(Path.Combine(root, "m")));
 		}
 
 		[Fact]
@@ -82,15 +91,22 @@ namespace ZwSybleConfiger.Tests
 		{
 			string root = MakeRoot();
 			List<string> warnings = AnswerMessageBoxes(DialogResult.OK);
+			string[] taken = null;
 			foreach (string name in new[] { "a", "..", "x/y" })
 			{
 				OnShown<CloudFolderBrowser>(browser =>
 				{
 					NewFolder(browser, "Root", name);
+					if (name == "a")
+					{
+						taken = Nodes(Tree(browser).Nodes).Where(node => node.Name.EndsWith("a")).Select(node => node.Text).ToArray();
+					}
 					Click(browser, "btnCancel");
 				});
 				Assert.Equal("", Manager.ShowCloudFolderBrowser(0, root, "Root"));
 			}
+			// The refused node takes neither the name nor the path of the folder "a".
+			Assert.Equal(new[] { "a" }, taken);
 			string illegal = Manager.GetLocalizeString("CloudBrowserErrorIllegalPath");
 			Assert.Equal(new[] { Manager.GetLocalizeString("CloudBrowserErrorFolderExists"), illegal, illegal }, warnings);
 			Assert.Equal(new[] { ".h", "a", "b", "b/c" }, Folders(root));
@@ -114,6 +130,9 @@ namespace ZwSybleConfiger.Tests
 			OnShown<CloudFolderBrowser>(browser =>
 			{
 				TreeView tree = Tree(browser);
+				// The root itself is not deleted.
+				tree.SelectedNode = tree.Nodes[0];
+				Press(tree, Keys.Delete);
 				tree.SelectedNode = Nodes(tree.Nodes).First(node => node.Text == "b");
 				Press(tree, Keys.Delete);
 				Click(browser, "btnCancel");

@@ -194,9 +194,15 @@ namespace ZwSybleConfiger {
         /// </summary>
         private void InitializeEvent() {
             // Both handlers see every key: Delete removes a folder, Escape cancels the dialog.
+            // Each handler is removed first, so Initialize called again after a failure does not
+            // register it twice.
+            tvBrowser.KeyDown -= new KeyEventHandler(this.tvBrowser_DeleteNode);
             tvBrowser.KeyDown += new KeyEventHandler(this.tvBrowser_DeleteNode);
+            tvBrowser.KeyDown -= new KeyEventHandler(this.tvBrowser_ExitBrowser);
             tvBrowser.KeyDown += new KeyEventHandler(this.tvBrowser_ExitBrowser);
+            tvBrowser.AfterLabelEdit -= new NodeLabelEditEventHandler(this.tvBrowser_AfterLabelEdit);
             tvBrowser.AfterLabelEdit += new NodeLabelEditEventHandler(this.tvBrowser_AfterLabelEdit);
+            tvBrowser.AfterSelect -= new TreeViewEventHandler(this.tvBrowser_AfterSelect);
             tvBrowser.AfterSelect += new TreeViewEventHandler(this.tvBrowser_AfterSelect);
         }
 
@@ -300,9 +306,9 @@ namespace ZwSybleConfiger {
             // anything about the node's text.
             if (!string.IsNullOrEmpty(e.Label)) {
                 // make the label become a value meets the File.Exists()
-                string newPathName = m_selectpath.Trim(new char[] { '\\' }) + CloudFolderBrowser.sDoubleSlash + e.Label.ToString();
-                // Name and Text are set before validation. A duplicate clears the text and
-                // restarts editing; any other error removes the node.
+                string newPathName = m_selectpath.TrimEnd(new char[] { '\\' }) + CloudFolderBrowser.sDoubleSlash + e.Label.ToString();
+                // Name and Text are set before validation. A duplicate cancels the edit, clears
+                // the name and text and restarts editing; any other error removes the node.
                 e.Node.Name = newPathName;
                 e.Node.Text = e.Label.ToString();
                 // For a new node, Parent is the node that was selected when New Folder was
@@ -316,6 +322,8 @@ namespace ZwSybleConfiger {
                             // passes here and is caught by the Directory.Exists check below.
                             if (e.Node.Text == folder.Name) {
                                 MessageBox.Show(ConfigManager.Instance().GetLocalizeString("CloudBrowserErrorFolderExists"), ConfigManager.Instance().GetLocalizeString("CloudBrowserWarning"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                e.CancelEdit = true;
+                                e.Node.Name = string.Empty;
                                 e.Node.Text = string.Empty;
                                 // Returning skips EndEditNode, so label editing stays enabled for
                                 // the retry.
@@ -403,7 +411,8 @@ namespace ZwSybleConfiger {
         /// </param>
         private void tvBrowser_DeleteNode(object sender, KeyEventArgs e) {
             if (e.KeyCode == Keys.Delete) {
-                if (tvBrowser.SelectedNode == null) {
+                // The root is never deleted.
+                if (tvBrowser.SelectedNode == null || tvBrowser.SelectedNode == m_rootNode) {
                     return;
                 }
 
