@@ -94,8 +94,12 @@ namespace ZwSybleConfiger {
             // written until FlushConfigFile.
             if (!string.IsNullOrEmpty(configFileName) && File.Exists(configFileName)) {
                 ZwXMLWin.XMLFileDeserializer xmlDeserializer = new ZwXMLWin.XMLFileDeserializer(configFileName);
-                m_doc.Deserialize(xmlDeserializer);
-                xmlDeserializer.Close();
+                try {
+                    m_doc.Deserialize(xmlDeserializer);
+                }
+                finally {
+                    xmlDeserializer.Close();
+                }
             }
             else {
                 if (!SetupEmptyConfigDocument()) {
@@ -222,7 +226,7 @@ namespace ZwSybleConfiger {
             m_doc.AddElement("MaxMemoryLimit", null, null, sMaxMemoryUsage.ToString(), global);
             m_doc.AddElement("MaxConcurrency", null, null, sMaxConcurrency.ToString(), global);
             // Trailing backslashes are trimmed; an executable in "C:\" gives "C:".
-            string syncFolderPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location).Trim(new char[] { '\\' });
+            string syncFolderPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location).TrimEnd(new char[] { '\\' });
             m_doc.AddElement("ProductInstallPath", null, null, syncFolderPath, global);
             m_doc.AddElement("DeviceSection", null, null, null, root);
 

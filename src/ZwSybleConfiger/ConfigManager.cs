@@ -525,17 +525,22 @@ namespace ZwSybleConfiger
                 ori2 = this.m_activeDev;
             }
 
-            ori1.ConfigService.CreateDestination(provider2);
-            ori2.ConfigService.CreateDestination(provider1);
-
-            if (originProvidor != provider1)
+            try
             {
-                ori1.Dispose();
+                ori1.ConfigService.CreateDestination(provider2);
+                ori2.ConfigService.CreateDestination(provider1);
             }
-
-            if (originProvidor != provider2)
+            finally
             {
-                ori2.Dispose();
+                if (originProvidor != provider1)
+                {
+                    ori1.Dispose();
+                }
+
+                if (originProvidor != provider2)
+                {
+                    ori2.Dispose();
+                }
             }
             
 		}
@@ -578,16 +583,18 @@ namespace ZwSybleConfiger
         {
             try
             {
-                CloudFolderBrowser browser = new CloudFolderBrowser();
-                if (!browser.IsInitialized)
+                using (CloudFolderBrowser browser = new CloudFolderBrowser())
                 {
-                    browser.Initialize(rootPath, rootName);
+                    if (!browser.IsInitialized)
+                    {
+                        browser.Initialize(rootPath, rootName);
+                    }
+                    if (System.Windows.Forms.DialogResult.OK == browser.ShowDialog())
+                    {
+                        return browser.SelectPath;
+                    }
+                    return string.Empty;
                 }
-                if (System.Windows.Forms.DialogResult.OK == browser.ShowDialog())
-                {
-                    return browser.SelectPath;
-                }
-                return string.Empty;
             }
             catch (System.Exception)
             {

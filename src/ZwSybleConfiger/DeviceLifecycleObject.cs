@@ -57,6 +57,7 @@ namespace ZwSybleConfiger
 		/// </summary>
 		public static DeviceLifecycleObject LoadDevice(string devLocation)
 		{
+			AppDomain newApo = null;
 			try
 			{
 				if (string.IsNullOrEmpty(devLocation))
@@ -81,7 +82,7 @@ namespace ZwSybleConfiger
 				System.Security.Policy.Evidence newEvidence = AppDomain.CurrentDomain.Evidence;
 
                 // The new domain reuses the current domain's evidence.
-                AppDomain newApo = AppDomain.CreateDomain(appName, newEvidence);
+                newApo = AppDomain.CreateDomain(appName, newEvidence);
 				IDeviceConfigContract contract = newApo.CreateInstanceFromAndUnwrap(
 					devLocation, sDeviceContractName)
 					as IDeviceConfigContract;
@@ -98,6 +99,11 @@ namespace ZwSybleConfiger
 			}
 			catch (Exception)
 			{
+				// A domain made before the failure is unloaded with the plug-in it holds.
+				if (newApo != null)
+				{
+					AppDomain.Unload(newApo);
+				}
 				return null;
 			}
 		}
