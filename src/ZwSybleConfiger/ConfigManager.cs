@@ -179,9 +179,9 @@ namespace ZwSybleConfiger
 		{
 			if (provSec == null) return;
 			provSec.RemoveAll();
-			var providerInit = DeviceInstance.AllSupportedProviders().Keys;
-			if (providerInit == null) return;
-            foreach (var provider in providerInit)
+			var providers = DeviceInstance.AllSupportedProviders().Keys;
+			if (providers == null) return;
+            foreach (var provider in providers)
             {
                 if (string.IsNullOrEmpty(provider)) continue;
                 if (provSec.GetItemByName(provider) != null) continue;
@@ -199,7 +199,7 @@ namespace ZwSybleConfiger
 			var rootSec = ConfigDoc.Instance().RootSection;
 			if (rootSec == null)
 			{
-				throw new ZwBase.LogicalException(this.GetType().FullName, "InitAppSection",
+				throw new ZwBase.LogicalException(this.GetType().FullName, "GetAppSection",
 								"null syble setting root");
 			}
 
@@ -323,20 +323,20 @@ namespace ZwSybleConfiger
 				}
 				// The value may be a localized display name; it is mapped through the resource
 				// lookup before the support check.
-				string orgProvieder = GetLocalizeString(value);
-				if (!DeviceInstance.DoesProviderSupported(orgProvieder))
+				string provider = GetLocalizeString(value);
+				if (!DeviceInstance.DoesProviderSupported(provider))
 				{
 					throw new InvalidOperationException(
 						string.Format("provider '{0}' doesn't supported",
-						orgProvieder));
+						provider));
 				}
 
 				// The device is recreated only when the provider name changes, compared ignoring
 				// case; setting the same provider again keeps the existing device.
 				if (string.IsNullOrEmpty(m_activeProvider) ||
-                    !m_activeProvider.Equals(orgProvieder, System.StringComparison.CurrentCultureIgnoreCase))
+                    !m_activeProvider.Equals(provider, System.StringComparison.CurrentCultureIgnoreCase))
 				{
-					m_activeProvider = orgProvieder;
+					m_activeProvider = provider;
 					if (this.m_activeDev != null)
 					{
 						this.m_activeDev.Dispose();
@@ -407,7 +407,7 @@ namespace ZwSybleConfiger
 				if(task.Result != null && task.Result.ContainsKey(fieldName)
 				   && f != null)
 				{
-					f.Invoke(task   .Result[fieldName]);
+					f.Invoke(task.Result[fieldName]);
 				}
 			});
 		}
@@ -500,46 +500,46 @@ namespace ZwSybleConfiger
             }
 
 
-			string originProvidor = this.ActiveProvider;
-            DeviceInstance ori1 = null;
-            DeviceInstance ori2 = null;
+			string activeProvider = this.ActiveProvider;
+            DeviceInstance device1 = null;
+            DeviceInstance device2 = null;
 
             // Reuses the active device when a provider matches it, otherwise creates a temporary
             // one that is disposed below; the active device is never disposed here.
-            if (originProvidor != provider1)
+            if (activeProvider != provider1)
             {
-                ori1 = DeviceInstance.Create(provider1);
+                device1 = DeviceInstance.Create(provider1);
             }
             else
             {
-                ori1 = this.m_activeDev;
+                device1 = this.m_activeDev;
             }
 
 
-            if (originProvidor != provider2)
+            if (activeProvider != provider2)
             {
-                ori2 = DeviceInstance.Create(provider2);
+                device2 = DeviceInstance.Create(provider2);
             }
             else
             {
-                ori2 = this.m_activeDev;
+                device2 = this.m_activeDev;
             }
 
             try
             {
-                ori1.ConfigService.CreateDestination(provider2);
-                ori2.ConfigService.CreateDestination(provider1);
+                device1.ConfigService.CreateDestination(provider2);
+                device2.ConfigService.CreateDestination(provider1);
             }
             finally
             {
-                if (originProvidor != provider1)
+                if (activeProvider != provider1)
                 {
-                    ori1.Dispose();
+                    device1.Dispose();
                 }
 
-                if (originProvidor != provider2)
+                if (activeProvider != provider2)
                 {
-                    ori2.Dispose();
+                    device2.Dispose();
                 }
             }
             
