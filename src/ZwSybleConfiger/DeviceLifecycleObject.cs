@@ -20,11 +20,11 @@ namespace ZwSybleConfiger
     internal class DeviceLifecycleObject : IDisposable
     {
 		protected DeviceLifecycleObject(string assemblyLocation,
-										AppDomain appDo,
+										AppDomain appDomain,
 										IDeviceConfigContract contract)
 		{
 			this.m_assemblyLocation = assemblyLocation;
-			this.m_appDomain = appDo;
+			this.m_appDomain = appDomain;
 			this.m_contract = contract;
 		}
 
@@ -57,7 +57,7 @@ namespace ZwSybleConfiger
 		/// </summary>
 		public static DeviceLifecycleObject LoadDevice(string devLocation)
 		{
-			AppDomain newApo = null;
+			AppDomain newDomain = null;
 			try
 			{
 				if (string.IsNullOrEmpty(devLocation))
@@ -82,17 +82,17 @@ namespace ZwSybleConfiger
 				System.Security.Policy.Evidence newEvidence = AppDomain.CurrentDomain.Evidence;
 
                 // The new domain reuses the current domain's evidence.
-                newApo = AppDomain.CreateDomain(appName, newEvidence);
-				IDeviceConfigContract contract = newApo.CreateInstanceFromAndUnwrap(
+                newDomain = AppDomain.CreateDomain(appName, newEvidence);
+				IDeviceConfigContract contract = newDomain.CreateInstanceFromAndUnwrap(
 					devLocation, sDeviceContractName)
 					as IDeviceConfigContract;
 				if (contract == null)
 				{
-					AppDomain.Unload(newApo);
+					AppDomain.Unload(newDomain);
 					return null;
 				}
 				DeviceLifecycleObject newDLO = new DeviceLifecycleObject(
-					devKey, newApo, contract);
+					devKey, newDomain, contract);
 
 				GetRefCounter().Add(devKey, newDLO);
 				return newDLO;
@@ -100,9 +100,9 @@ namespace ZwSybleConfiger
 			catch (Exception)
 			{
 				// A domain made before the failure is unloaded with the plug-in it holds.
-				if (newApo != null)
+				if (newDomain != null)
 				{
-					AppDomain.Unload(newApo);
+					AppDomain.Unload(newDomain);
 				}
 				return null;
 			}
