@@ -37,7 +37,7 @@ namespace ZwSybleConfiger {
         /// </summary>
         static readonly string sDefultCancelText = ConfigManager.Instance().GetLocalizeString("CloudBrowserButtonCancel");
         /// <summary />
-        static readonly string sDoubleSlash = "\\";
+        static readonly string sBackslash = "\\";
         /// <summary />
         static readonly string sRootIconKey = "rootIcon";
         /// <summary />
@@ -245,7 +245,7 @@ namespace ZwSybleConfiger {
 
             // Builds the whole subtree recursively in one pass. Only the root is expanded, so a
             // deep root costs time here rather than when the user expands a node.
-            ExpendSubDirectory(m_rootNode, true);
+            ExpandSubDirectory(m_rootNode, true);
         }
 
         /// <summary>
@@ -306,11 +306,11 @@ namespace ZwSybleConfiger {
             // anything about the node's text.
             if (!string.IsNullOrEmpty(e.Label)) {
                 // make the label become a value meets the File.Exists()
-                string newPathName = m_selectpath.TrimEnd(new char[] { '\\' }) + CloudFolderBrowser.sDoubleSlash + e.Label.ToString();
+                string newPathName = m_selectpath.TrimEnd(new char[] { '\\' }) + CloudFolderBrowser.sBackslash + e.Label;
                 // Name and Text are set before validation. A duplicate cancels the edit, clears
                 // the name and text and restarts editing; any other error removes the node.
                 e.Node.Name = newPathName;
-                e.Node.Text = e.Label.ToString();
+                e.Node.Text = e.Label;
                 // For a new node, Parent is the node that was selected when New Folder was
                 // pressed.
                 DirectoryInfo di = new DirectoryInfo(e.Node.Parent.Name);
@@ -337,7 +337,7 @@ namespace ZwSybleConfiger {
                         // Rejects names made only of dots, such as "." or "..", which would not
                         // name a new child folder.
                         string regexPattern = @"^[\.]{1,}$";
-                        string name = e.Label.ToString();
+                        string name = e.Label;
                         // A separator would create a nested path or leave the parent. Throwing
                         // ArgumentException reuses the illegal-path handler, which also catches
                         // ArgumentException from CreateDirectory for invalid characters.
@@ -392,7 +392,7 @@ namespace ZwSybleConfiger {
         /// <param name="e">The <see cref="System.Windows.Forms.TreeViewEventArgs"/> instance containing the event data.</param>
         private void tvBrowser_AfterSelect(object sender, TreeViewEventArgs e) {
             // Gray marks folders that are read-only or could not be listed, as set in
-            // ExpendSubDirectory. Such folders cannot be returned by OK or get new subfolders.
+            // ExpandSubDirectory. Such folders cannot be returned by OK or get new subfolders.
             if (e.Node.ForeColor == Color.Gray) {
                 SetButtonState(false);
             }
@@ -459,13 +459,13 @@ namespace ZwSybleConfiger {
         }
 
         /// <summary>
-        /// Expends the sub directory.
+        /// Expands the sub directory.
         /// </summary>
         /// <param name="treenode">The treenode.</param>
-        /// <param name="isexpend">if set to <c>true</c> [isexpend].</param>
-        private void ExpendSubDirectory(TreeNode treenode, bool isexpend) {
+        /// <param name="isexpand">if set to <c>true</c> [isexpand].</param>
+        private void ExpandSubDirectory(TreeNode treenode, bool isexpand) {
             if (treenode == null) {
-                throw new InputStreamException(this.GetType().ToString(), "ExpendSubDirectory", "there is not any node to expend");
+                throw new InputStreamException(this.GetType().ToString(), "ExpandSubDirectory", "there is not any node to expend");
             }
             // Clearing first makes a repeated call rebuild the children instead of duplicating
             // them.
@@ -489,30 +489,30 @@ namespace ZwSybleConfiger {
                             // Recurses to full depth without expanding. Because every call has its
                             // own try, a child that cannot be listed is grayed without stopping
                             // its siblings.
-                            ExpendSubDirectory(tn, false);
+                            ExpandSubDirectory(tn, false);
                         }
                     }
-                    if (isexpend) {
+                    if (isexpand) {
                         treenode.Expand();
                     }
                 }
                 else {
-                    throw new InputStreamException(this.GetType().ToString(), "ExpendSubDirectory", "the root path is unavailable");
+                    throw new InputStreamException(this.GetType().ToString(), "ExpandSubDirectory", "the root path is unavailable");
                 }
             }
             catch (ArgumentNullException) {
                 // This catch must stay above ArgumentException, because ArgumentNullException
                 // derives from it.
-                throw new InvalidArgException(this.GetType().ToString(), "ExpendSubDirectory", "the path is null");
+                throw new InvalidArgException(this.GetType().ToString(), "ExpandSubDirectory", "the path is null");
             }
             catch (ArgumentException) {
-                throw new InputStreamException(this.GetType().ToString(), "ExpendSubDirectory", "the path contains some illegal characters");
+                throw new InputStreamException(this.GetType().ToString(), "ExpandSubDirectory", "the path contains some illegal characters");
             }
             catch (PathTooLongException) {
-                throw new InputStreamException(this.GetType().ToString(), "ExpendSubDirectory", "the length of path is too long");
+                throw new InputStreamException(this.GetType().ToString(), "ExpandSubDirectory", "the length of path is too long");
             }
             catch (DirectoryNotFoundException) {
-                throw new InvalidArgException(this.GetType().ToString(), "ExpendSubDirectory", "the path is not available");
+                throw new InvalidArgException(this.GetType().ToString(), "ExpandSubDirectory", "the path is not available");
             }
             catch (SecurityException) {
                 // A folder that cannot be listed stays in the tree, grayed and without children.
