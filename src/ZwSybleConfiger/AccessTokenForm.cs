@@ -27,8 +27,7 @@ namespace ZwSybleConfiger
         public AccessTokenForm(string title, string startUrl, string endUrl, AuthCompletedCallback callback)
         {
             InitializeComponent();
-            string result = ConfigManager.Instance().GetLocalizeString(title);
-            Text = result;
+            Text = ConfigManager.Instance().GetLocalizeString(title);
             this.Icon = ConfigManager.Instance().ResManager.GetIco("syble0");
             this.startUrl = startUrl;
             this.endUrl = endUrl;

@@ -226,8 +226,8 @@ namespace ZwSybleConfiger {
             m_doc.AddElement("MaxMemoryLimit", null, null, sMaxMemoryUsage.ToString(), global);
             m_doc.AddElement("MaxConcurrency", null, null, sMaxConcurrency.ToString(), global);
             // Trailing backslashes are trimmed; an executable in "C:\" gives "C:".
-            string syncFolderPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location).TrimEnd(new char[] { '\\' });
-            m_doc.AddElement("ProductInstallPath", null, null, syncFolderPath, global);
+            string installPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location).TrimEnd(new char[] { '\\' });
+            m_doc.AddElement("ProductInstallPath", null, null, installPath, global);
             m_doc.AddElement("DeviceSection", null, null, null, root);
 
             return true;

@@ -122,11 +122,11 @@ namespace ZwSybleConfiger
                 checker = f.Trim('.');
                 if (checker.Contains(@".")) continue;
 				if (string.IsNullOrEmpty(checker)) continue;
-				var atti = extSec.AddNewItem("Name");
+				var item = extSec.AddNewItem("Name");
 
-				if (atti != null)
+				if (item != null)
 				{
-					atti.Value = f;
+					item.Value = f;
 				}
 			}
 		}
